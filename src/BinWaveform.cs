@@ -71,7 +71,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 			if(normalize)
 			{
 				// if normalize is true, compute also scales based on the waveform data
-				ampScale = 1 / ComputeMaxAbsSampleValue();
+				ampScale = (fullscale - 1) / ComputeMaxAbsSampleValue();
 				if (powerScaling != 0)
 					ampScale /= powerlin;
 			}
