@@ -37,7 +37,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder.Tests
 		/// Reads back the I (or Q) value of width bits written at (word, bit) of a basic frame,
 		/// sign-extended.
 		/// </summary>
-		static int Read(byte[] umts, int basic, int wordSize, int word, int bit, int width, bool q)
+		internal static int Read(byte[] umts, int basic, int wordSize, int word, int bit, int width, bool q)
 		{
 			int value = 0;
 			for(int k = 0; k < width; k++)

@@ -13,16 +13,8 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder.Tests
 			Frame leading = new Frame1228_8();
 			leading.WriteData(0xABC, 0, 0, 0, 12, 16, AlignOption.LeadingZeros);
 
-			Assert.Equal(0xABC0, ReadI(trailing.GetData()));
-			Assert.Equal(0x0ABC, ReadI(leading.GetData()));
-		}
-
-		static int ReadI(byte[] data)
-		{
-			int value = 0;
-			for(int k = 0; k < 16; k++)
-				value |= ((data[2 * k / 8] >> (2 * k % 8)) & 1) << k;
-			return value;
+			Assert.Equal(unchecked((short)0xABC0), FrameBuilderTests.Read(trailing.GetData(), 0, 16, 0, 0, 16, false));
+			Assert.Equal(0x0ABC, FrameBuilderTests.Read(leading.GetData(), 0, 16, 0, 0, 16, false));
 		}
 
 		[Fact]
