@@ -305,6 +305,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
                     // oversize file stops construction.
                     if (totalSamples > maxSamples)
                     {
+                        CloseAllFiles();
                         throw new ApplicationException("AxC" + ac.CarrierID + " waveform size exceeds limit." +
                             " Number of samples in waveform=" + totalSamples + ", limit=" + maxSamples);
                     }

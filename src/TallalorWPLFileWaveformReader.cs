@@ -154,9 +154,12 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 
 			{
 				int numRead = 1;
-				while (idx < length)
+				int nRead = 1;
+				// A read that returns no samples ends the loop, leaving zeros past the file's end.
+				while (idx < length && nRead > 0)
 				{
-					idx += _importer.GetIQData(I, Q, idx, n);         
+					nRead = _importer.GetIQData(I, Q, idx, n);
+					idx += nRead;
 					n = System.Math.Min(n, length - idx);
 					// Only a first read that returns no samples is treated as an invalid file. The
 					// file name is cleared so the next FileName assignment reopens even the same
@@ -216,7 +219,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 			int n = System.Math.Min(10000, len);            
 			while (idx < len)
 			{
-				idx += _importer.GetIQData(I, Q, idx, n);         
+				idx += _importer.GetIQData(I, Q, idx, System.Math.Min(n, len - idx));         
 			}
 
 			// Sized for one chunk. Each GetMarkers call refills the buffer from index 0, which is
@@ -230,7 +233,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 			{
 				// we don't need to update the marker position, as the next GetMarkers will start from 0
 				marker_idx=0;
-				idx += _importer.GetMarkers(marker, marker_idx, n);
+				idx += _importer.GetMarkers(marker, marker_idx, (int)System.Math.Min(n, _dataLen - idx));
 				while(sample_idx < idx)
 				{
 					for(int i=0; i<nMarker; i++)
@@ -335,6 +338,8 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 		public TallalorWPLFileWaveformReader(SerializationInfo info, StreamingContext context) :
 			base(info, context) 
 		{
+			_importer = new WPLStreamingImporter();
+			new EnableWPL(_importer);
 			// The key "File Name" must match the one written in GetObjectData.
 			_fileName = info.GetString("File Name");
 		}

@@ -48,6 +48,11 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder.Tests
 			SerializationInfo written = new SerializationInfo(typeof(TallalorWPLFileWaveformReader), new FormatterConverter());
 			reader.GetObjectData(written, new StreamingContext());
 			Assert.Equal("carrier.wfm", written.GetString("File Name"));
+
+			// The deserialized reader has its own importer, so reading tries the file.
+			double[] I, Q;
+			bool[,] markers;
+			Assert.Contains("could not open file", Assert.Throws<Exception>(() => reader.ReadAll(out I, out Q, out markers)).Message);
 		}
 #pragma warning restore SYSLIB0050, SYSLIB0051
 	}
