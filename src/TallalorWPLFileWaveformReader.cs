@@ -233,7 +233,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 			{
 				// we don't need to update the marker position, as the next GetMarkers will start from 0
 				marker_idx=0;
-				idx += _importer.GetMarkers(marker, marker_idx, (int)System.Math.Min(n, _dataLen - idx));
+				idx += _importer.GetMarkers(marker, marker_idx, System.Math.Min(n, len - idx));
 				while(sample_idx < idx)
 				{
 					for(int i=0; i<nMarker; i++)
@@ -336,10 +336,8 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 
 		// Constructor for deserialization
 		public TallalorWPLFileWaveformReader(SerializationInfo info, StreamingContext context) :
-			base(info, context) 
+			this() 
 		{
-			_importer = new WPLStreamingImporter();
-			new EnableWPL(_importer);
 			// The key "File Name" must match the one written in GetObjectData.
 			_fileName = info.GetString("File Name");
 		}
