@@ -31,15 +31,15 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
         public override double ComputeAmpScale(int outputSampleWidth, double powerScaling, bool normalize)
         {
             // compute the limits
-            int maxlimit = (int)System.Math.Pow(2, (double)outputSampleWidth - 1);
+            int maxlimit = (int)System.Math.Pow(2, outputSampleWidth - 1);
 
             _posLimit = maxlimit - 1;
             _negLimit = -maxlimit;
             // consider the power scaling
-            double mutiplier = System.Math.Pow(10, System.Math.Abs(powerScaling) / 20); // both increase/decrease power increases the multiplies
+            double multiplier = System.Math.Pow(10, System.Math.Abs(powerScaling) / 20); // both increase/decrease power increases the multiplier
 
-            _posLimit = (int)(_posLimit / mutiplier);
-            _negLimit = (int)(_negLimit / mutiplier);
+            _posLimit = (int)(_posLimit / multiplier);
+            _negLimit = (int)(_negLimit / multiplier);
             // The positive limit, after power scaling, is returned as the amplitude scale.
             return _posLimit;
         }
