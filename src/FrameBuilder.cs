@@ -9,7 +9,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
     public abstract class FrameBuilder
     {
         /// <summary>
-        /// Worked numbers: 150 hyperframes of 256 basic frames each gives 38400 basic frames per
+        /// 150 hyperframes of 256 basic frames each give 38400 basic frames per
         /// UMTS frame.
         /// </summary>
         public const int NUM_HYPER_IN_UMTS = 150;
@@ -161,7 +161,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
             _maxNumSamples = MaximumNumSamples();
             // Rounds up so a partial tail still gets a frame, e.g. 40000 samples / 38400 gives 2
             // frames; zero samples gives zero frames.
-            _numUmtsFrames = (int)Math.Ceiling((double)_maxNumSamples / (double)WcdmaWaveform.NUM_BASIC_IN_UMTS);
+            _numUmtsFrames = (int)Math.Ceiling((double)_maxNumSamples / NUM_BASIC_IN_UMTS);
         }
 
 
@@ -229,7 +229,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 
             // Each UMTS frame takes one sample per enabled carrier for each of its 38400 basic
             // frames; every 256 basic frames are packed into one hyperframe.
-            for (int i = 0; i < WcdmaWaveform.NUM_BASIC_IN_UMTS; i++)
+            for (int i = 0; i < NUM_BASIC_IN_UMTS; i++)
             {
                 Frame oneFrame = GetOneBasicFrame();
                 sizeOfBasicsInHyper += oneFrame.GetData().Length;
@@ -259,16 +259,16 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
             // Assumes all hyperframes have the length of the first one, since every basic frame
             // comes from the same CreateBasicFrame.
             int totalLength = NUM_HYPER_IN_UMTS * basicFrameArray[0].Length;
-            byte[] OneUmtsFrame = new byte[totalLength];
+            byte[] oneUmtsFrame = new byte[totalLength];
             int offset2 = 0;
             for (int i = 0; i < NUM_HYPER_IN_UMTS; i++)
             {
                 byte[] hyperFrame = basicFrameArray[frameCount++];
-                System.Array.Copy(hyperFrame, 0, OneUmtsFrame, offset2, hyperFrame.Length);
+                System.Array.Copy(hyperFrame, 0, oneUmtsFrame, offset2, hyperFrame.Length);
                 offset2 += hyperFrame.Length;
             }
 
-            return OneUmtsFrame;
+            return oneUmtsFrame;
         }
 
         public int NumUmtsFrames()
@@ -364,7 +364,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
                             // shift the waveform the difference between the input and output bit widths, then amplitude scale
                             if (_outputSampleWidth < _inputSampleWidth)
                             {
-                                // Worked number: 16-bit input into 12-bit output shifts right by
+                                // For example, 16-bit input into 12-bit output shifts right by
                                 // 4, keeping the top 12 bits.
                                 int xoffset = _inputSampleWidth - _outputSampleWidth;
                                 idata = Convert.ToInt16(idata) >> xoffset;
