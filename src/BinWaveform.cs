@@ -124,17 +124,17 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 				throw new ApplicationException("Number of bytes read is not " + _bytesPerIQ);
 
 			// byte[0] = data[7:0], byte[1] = data[15:8] for I-channel; byte[2] = data[23:16], byte[3] = data[31:24] for Q channel
-			ushort b = (ushort) bytes[0];
+			ushort b = bytes[0];
 			// Each channel is a little-endian 16-bit two's-complement value. The cast to short
 			// restores the sign, so 0xFFFF reads as -1.
-			ushort b2 = (ushort) bytes[1];
+			ushort b2 = bytes[1];
 			ushort n = (ushort) (b2 << 8);
 			ushort i = (ushort) (b | n);
 			short ii = (short) i;
 			idata = Convert.ToDouble(ii);
 
-			b = (ushort) bytes[2];
-			b2 = (ushort) bytes[3];
+			b = bytes[2];
+			b2 = bytes[3];
 			n = (ushort) (b2 << 8);
 
 			i = (ushort) (b | n);

@@ -262,8 +262,7 @@ namespace Agilent.BasebandStudio.N5103.FrameBuilder
 
 			if (!_opened)
 				return 0;
-			int nRead = _importer.GetIQData(I, Q, 0, (int)numSamples);
-			return nRead;
+			return _importer.GetIQData(I, Q, 0, (int)numSamples);
 		}
 		#endregion
 
